@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace DORDETEC.HK
+{
+	public class AdaptLayoutController : MonoBehaviour
+	{
+		private void Awake()
+		{
+			
+		}
+		
+	}	
+}
