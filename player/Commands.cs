@@ -101,6 +101,7 @@ namespace HKPlayer
         static void SetToggle(string argument)
         {
             int last = argument.LastIndexOf(' ');
+            if (last < 0) Console.WriteLine("toggle takes PATH on|off");
             var target = last < 0 ? null : Find(argument.Substring(0, last));
             if (target == null) return;
             if (!target.activeInHierarchy) Console.WriteLine(argument.Substring(0, last) + " is not active");

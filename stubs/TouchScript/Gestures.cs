@@ -9,21 +9,14 @@ namespace TouchScript.Gestures
 {
     public class GestureStateChangeEventArgs : EventArgs
     {
-        public GestureStateChangeEventArgs(Gesture.GestureState state, Gesture.GestureState previousState)
-        {
-            State = state;
-            PreviousState = previousState;
-        }
+        public GestureStateChangeEventArgs(Gesture.GestureState state) { State = state; }
 
         public Gesture.GestureState State { get; }
-        public Gesture.GestureState PreviousState { get; }
     }
 
     public class Gesture : MonoBehaviour
     {
-        public enum GestureState { Idle, Began, Changed, Ended, Recognized }
-
-        GestureState mState = GestureState.Idle;
+        public enum GestureState { Began, Changed, Ended, Recognized }
 
         public event EventHandler<GestureStateChangeEventArgs> StateChanged;
 
@@ -31,12 +24,7 @@ namespace TouchScript.Gestures
         public Vector2 ScreenPosition { get; protected set; }
         public Vector2 PreviousScreenPosition { get; protected set; }
 
-        protected void SetState(GestureState state)
-        {
-            GestureState previous = mState;
-            mState = state;
-            StateChanged?.Invoke(this, new GestureStateChangeEventArgs(state, previous));
-        }
+        protected void SetState(GestureState state) { StateChanged?.Invoke(this, new GestureStateChangeEventArgs(state)); }
     }
 
     public class ScreenTransformGesture : Gesture
