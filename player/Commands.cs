@@ -79,7 +79,7 @@ namespace HKPlayer
         }
 
         /// <summary>The object at a path of names from a root joined by '/', active or not.</summary>
-        static GameObject Find(string path)
+        public static GameObject Find(string path)
         {
             string[] names = path.Split('/', 2);
             var root = Engine.Roots().FirstOrDefault(o => o.name == names[0]);

@@ -47,7 +47,7 @@ namespace UnityEngine
         /// <summary>Host: replaces the scene (objects kept by DontDestroyOnLoad stay), builds the new one, then wakes it.</summary>
         public static void LoadScene(Action build)
         {
-            foreach (var go in objects.Where(o => o.transform.parent is null && !o.persistent).ToArray()) DestroyNow(go);
+            foreach (var go in Roots().Where(o => !o.persistent)) DestroyNow(go);
             loading = true;
             try { build(); }
             finally { loading = false; }

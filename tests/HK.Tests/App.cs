@@ -63,18 +63,15 @@ namespace HK.Tests
             return new App(dataFolder: DataFolder);
         }
 
-        public static GameObject Find(string path)
-        {
-            string[] names = path.Split('/', 2);
-            var root = Array.Find(Engine.Roots(), o => o.name == names[0]);
-            return names.Length == 1 ? root : root.transform.Find(names[1])?.gameObject;
-        }
+        public static GameObject Find(string path) { return Commands.Find(path); }
 
         public static T Get<T>(string path) { return Find(path).GetComponent<T>(); }
 
         public static bool Active(string path) { return Find(path).activeInHierarchy; }
 
         public static AugmentationManager Augmentations { get { return Get<AugmentationManager>("AugmentationManager"); } }
+
+        public static string Toast { get { return Get<UnityEngine.UI.Text>("Canvas/Toast/ToastText").text; } }
 
         public static CanvasManager Canvas { get { return Get<CanvasManager>("Canvas"); } }
     }

@@ -131,7 +131,7 @@ namespace HK.Tests
         {
             var app = new App();
             app.Run("wait 1.5", "click Canvas/TutorialPage/CloseButton", "click " + App.ListButtons + "4");
-            Assert.Equal("브로슈어 페이지를 스캔하면 이 장면이 열립니다.", App.Get<Text>("Canvas/Toast/ToastText").text);
+            Assert.Equal("브로슈어 페이지를 스캔하면 이 장면이 열립니다.", App.Toast);
             Assert.Null(App.Augmentations.augmentation);
 
             app.Run("wait 2.1", "click " + App.ListButtons + "2", "wait 2.6");
@@ -165,7 +165,7 @@ namespace HK.Tests
             string output = app.FillForm();
 
             Assert.Contains("name=Kim Minji, email=minji@example.com, phone_number=01012345678, age=Over_20, gender=LGBT, interest=Public_institution_investment, Etc", output);
-            Assert.Equal("응모가 완료되었습니다.", App.Get<Text>("Canvas/Toast/ToastText").text);
+            Assert.Equal("응모가 완료되었습니다.", App.Toast);
             app.Run("wait 2.6");
             Assert.False(App.Active("Canvas/RegisterPage"));
             Assert.True(App.Active("Canvas/TicketPage"));
@@ -181,7 +181,7 @@ namespace HK.Tests
             Assert.False(App.Active("Canvas/CityScapeLetterKR"));
 
             app.Run("click " + App.ListButtons + "3");
-            Assert.Equal("Scan the brochure page to unlock this scene.", App.Get<Text>("Canvas/Toast/ToastText").text);
+            Assert.Equal("Scan the brochure page to unlock this scene.", App.Toast);
             app.Run("wait 2.1", "click " + App.ListButtons + "1", "wait 2.6");
             Assert.Equal("Scene1_EN(Clone)", App.Augmentations.augmentation.name);
 

@@ -12,7 +12,6 @@ namespace HK.Tests
     public class RuleTests
     {
         static string Warning { get { return App.Get<Text>(App.Form + "WarningText").text; } }
-        static string Toast { get { return App.Get<Text>("Canvas/Toast/ToastText").text; } }
 
         static App RegisterPage(string titleId = HKPlayer.HKScene.TitleId)
         {
@@ -50,7 +49,7 @@ namespace HK.Tests
         {
             var app = RegisterPage();
             app.Run("offline", "click " + App.Form + "SubmitButton");
-            Assert.Equal("인터넷에 연결되어 있지 않습니다.", Toast);
+            Assert.Equal("인터넷에 연결되어 있지 않습니다.", App.Toast);
             Assert.Equal(string.Empty, Warning);
         }
 
@@ -62,7 +61,7 @@ namespace HK.Tests
             Assert.Contains("ERROR:InvalidTitleId -- Title id is not set", app.Log.ToString());
 
             app.FillForm();
-            Assert.Equal("응모에 실패했습니다. 다시 시도해 주세요.", Toast);
+            Assert.Equal("응모에 실패했습니다. 다시 시도해 주세요.", App.Toast);
             app.Run("wait 2.6");
             Assert.True(App.Active("Canvas/RegisterPage"));
             Assert.False(App.Get<AccountSystemManager>("Login").ticketIssued);
