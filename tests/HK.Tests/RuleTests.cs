@@ -90,7 +90,7 @@ namespace HK.Tests
         }
 
         [Fact]
-        public void Pinch_IsClampedBetweenHalfAndDouble_AndTheFirstSceneSpinsAboutItsOwnZ()
+        public void Pinch_IsClampedBetweenHalfAndDouble_AndTheLaidFlatScenesSpinAboutTheirOwnZ()
         {
             var app = new App();
             app.Run("wait 1.5", "click " + App.ListButtons + "1", "wait 2.6", "pinch 0.2");
@@ -101,6 +101,9 @@ namespace HK.Tests
 
             app.Run("spin 30");
             Assert.Equal(new Vector3(270, 0, 330), scene.localEulerAngles);
+
+            app.Run("click Canvas/FixedAugmentationPage/CloseButton", "wait 2.1", "click " + App.ListPage + "/ARCameraButton", "wait 2.1", "see HK_06", "wait 0.1", "lose HK_06", "wait 0.7", "spin 30");
+            Assert.Equal(new Vector3(270, 0, 330), App.Augmentations.augmentation.transform.localEulerAngles);
         }
 
         [Fact]

@@ -358,9 +358,9 @@ namespace DORDETEC.HK
             }
             if (gesture.NumTouches == 1)
             { 
-                // Scene 0 is laid flat (X rotated -90), so its vertical axis is local Z rather
-                // than Y.
-                if(sceneIndex == 0)
+                // Scenes 0 and 5 are laid flat (X rotated -90), so their vertical axis is local Z
+                // rather than Y.
+                if(sceneIndex == 0 || sceneIndex == 5)
                 {
                     augmentation.transform.Rotate(0, 0, -gesture.DeltaPosition.x);
                 }
