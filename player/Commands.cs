@@ -101,11 +101,16 @@ namespace HKPlayer
         static void SetToggle(string argument)
         {
             int last = argument.LastIndexOf(' ');
-            if (last < 0) Console.WriteLine("toggle takes PATH on|off");
-            var target = last < 0 ? null : Find(argument.Substring(0, last));
+            if (last < 0)
+            {
+                Console.WriteLine("toggle takes PATH on|off");
+                return;
+            }
+            string path = argument.Substring(0, last);
+            var target = Find(path);
             if (target == null) return;
-            if (!target.activeInHierarchy) Console.WriteLine(argument.Substring(0, last) + " is not active");
-            else if (target.GetComponent<Toggle>() == null) Console.WriteLine(argument.Substring(0, last) + " is not a toggle");
+            if (!target.activeInHierarchy) Console.WriteLine(path + " is not active");
+            else if (target.GetComponent<Toggle>() == null) Console.WriteLine(path + " is not a toggle");
             else target.GetComponent<Toggle>().isOn = argument.Substring(last + 1) == "on";
         }
 
