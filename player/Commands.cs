@@ -48,6 +48,7 @@ namespace HKPlayer
                     ShownScene<ScreenTransformGesture>()?.Move(new[] { new Vector2(540, 400), new Vector2(740, 400) }, new[] { new Vector2(640 - 100 * factor, 400), new Vector2(640 + 100 * factor, 400) });
                     break;
                 case "spin": ShownScene<ScreenTransformGesture>()?.Move(new[] { new Vector2(640, 400) }, new[] { new Vector2(640 + Number(argument), 400) }); break;
+                case "background": Engine.Pause(true); break;
                 case "offline": Application.internetReachability = NetworkReachability.NotReachable; break;
                 case "online": Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; break;
                 case "key":

@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine's player loop: Awake, Start, Update, coroutines, deferred Destroy and
-// OnApplicationQuit, called by reflection as Unity does. Its public members are the stand-in's own,
-// for the host (the start and the tests): load a scene built in code, run a frame, press a key, quit.
+// Stand-in for the Unity engine's player loop: Awake, Start, Update, coroutines, deferred Destroy,
+// OnApplicationPause and OnApplicationQuit, called by reflection as Unity does. Its public members are
+// the stand-in's own, for the host (the start and the tests): load a scene built in code, run a frame,
+// press a key, go to the background, quit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -91,6 +92,12 @@ namespace UnityEngine
             foreach (var b in Behaviours()) if (!b.destroyed) Call(b, "OnApplicationQuit");
         }
 
+        /// <summary>Host: the application goes to the background (true) or comes back: OnApplicationPause on every live component.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (var b in Behaviours()) if (!b.destroyed) Call(b, "OnApplicationPause", paused);
+        }
+
         static MonoBehaviour[] Behaviours() { return components.OfType<MonoBehaviour>().ToArray(); }
 
         static bool Live(MonoBehaviour b) { return !b.destroyed && b.awoken && b.gameObject.activeInHierarchy; }
@@ -119,16 +126,16 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the most derived method of that name, public or not, as Unity's messages do; an exception is logged and the loop goes on.</summary>
-        static void Call(MonoBehaviour b, string name)
+        static void Call(MonoBehaviour b, string name, params object[] args)
         {
             var key = (b.GetType(), name);
             if (!methods.TryGetValue(key, out var method))
             {
                 for (var t = b.GetType(); method == null && t != typeof(MonoBehaviour); t = t.BaseType)
-                    method = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                    method = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Array.ConvertAll(args, a => a.GetType()), null);
                 methods[key] = method;
             }
-            try { method?.Invoke(b, null); }
+            try { method?.Invoke(b, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 

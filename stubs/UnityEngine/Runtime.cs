@@ -52,6 +52,13 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+
+        /// <summary>From a towards b by t (0 to 1), the short way round the circle of degrees.</summary>
+        public static float LerpAngle(float a, float b, float t)
+        {
+            float delta = ((b - a) % 360 + 360) % 360;
+            return a + (delta > 180 ? delta - 360 : delta) * Clamp(t, 0, 1);
+        }
     }
 
     public struct Ray

@@ -77,7 +77,10 @@ namespace HK.Tests
             Assert.False(App.Active("Canvas/ARScanPage"));
             Assert.False(App.Active("Canvas/HomeButton"));
 
-            string output = app.Run("lose HK_03", "click Canvas/FixedAugmentationPage/CloseButton", "see HK_04", "wait 0.1", "tap");
+            app.Run("see HK_02", "wait 0.1");
+            Assert.Equal("2:TEST_HK-HK_02", Assert.Single(GameObject.FindGameObjectsWithTag("augmentation")).transform.parent.name);
+
+            string output = app.Run("lose HK_02", "click Canvas/FixedAugmentationPage/CloseButton", "see HK_04", "wait 0.1", "tap");
             Assert.Contains("Handheld.PlayFullScreenMovie: CityScape_4p_4.m4v", output);
         }
 
@@ -203,6 +206,14 @@ namespace HK.Tests
             Assert.Equal(new[] { true, true, false, true, false }, App.Augmentations.animationStates);
             Assert.Equal("AnimationPage4_Unlocked", App.Get<Image>(App.ListButtons + "4").sprite.name);
             Assert.False(App.Active("Canvas/TutorialPage"));
+            Assert.True(App.Get<AccountSystemManager>("Login").ticketIssued);
+
+            // A phone may end the app in the background with no quit: the ticket was saved on the way there.
+            app = new App();
+            app.Run("wait 1.5", "click " + App.ListPage + "/TicketEventButton", "wait 0.6");
+            app.FillForm();
+            app.Run("background");
+            app = new App(dataFolder: app.DataFolder);
             Assert.True(App.Get<AccountSystemManager>("Login").ticketIssued);
         }
 

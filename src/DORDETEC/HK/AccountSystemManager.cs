@@ -67,6 +67,13 @@ namespace DORDETEC.HK
 			Serialize();
 		}
 
+		// A phone may end the app in the background without OnApplicationQuit, so it saves here too.
+		private void OnApplicationPause(bool pause)
+		{
+			if (pause)
+				Serialize();
+		}
+
 		public void AuthenticateWithPlayFab()
 		{
 			Debug.Log("Logging into PlayFab...");
@@ -145,8 +152,8 @@ namespace DORDETEC.HK
 				result =>
 				{
 					Debug.Log("Successfully updated user data");
-					// This is set only on success. It is written to disk only by Serialize, which
-					// runs in OnApplicationQuit.
+					// This is set only on success. It is written to disk by Serialize, which runs in
+					// OnApplicationQuit and when the app goes to the background.
 					mTicketIssued = true;
 					if (submitFormSuccessComplete != null)
 						submitFormSuccessComplete();

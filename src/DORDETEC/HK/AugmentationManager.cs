@@ -118,6 +118,13 @@ namespace DORDETEC.HK
             Serialize();
         }
 
+        // A phone may end the app in the background without OnApplicationQuit, so it saves here too.
+        void OnApplicationPause(bool pause)
+        {
+            if (pause)
+                Serialize();
+        }
+
         // Use this for initialization
         void Start()
         {
@@ -152,6 +159,8 @@ namespace DORDETEC.HK
         /// </summary>
         public void OnTrackingFound(ARTrackableEventHandler arTrackableEventHandler)
         { 
+            // A scene still shown from an earlier find is stopped and destroyed first, so one lives.
+            OnClosefixedAugmentationPage();
             this.mAugmentationMode = AugmentationMode.TRACKING;   
             this.arTrackableEventHandler = arTrackableEventHandler;
             sceneIndex = arTrackableEventHandler.sceneIndex;
@@ -460,9 +469,10 @@ namespace DORDETEC.HK
             while (elapsedTime < time)
             {
                 augmentation.transform.localPosition = Vector3.Lerp(startPosition, newPosition, (elapsedTime / time));
-                // Euler angles are lerped per component, so a start angle such as 350 swings the
-                // long way to 0.
-                augmentation.transform.localEulerAngles = Vector3.Lerp(startRotation, newRotation, (elapsedTime / time));
+                // Each Euler angle takes the short way round, so a start angle such as 350 goes on
+                // to 360 rather than back to 0.
+                augmentation.transform.localEulerAngles = new Vector3(Mathf.LerpAngle(startRotation.x, newRotation.x, (elapsedTime / time)),
+                    Mathf.LerpAngle(startRotation.y, newRotation.y, (elapsedTime / time)), Mathf.LerpAngle(startRotation.z, newRotation.z, (elapsedTime / time)));
                 augmentation.transform.localScale = Vector3.Lerp(startScaling, newScaling, (elapsedTime / time));
                 elapsedTime += Time.deltaTime;
                 yield return null;

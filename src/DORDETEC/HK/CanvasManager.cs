@@ -59,8 +59,8 @@ public class CanvasManager : MonoBehaviour
     IEnumerator toastCoroutine = null;
 
     /// <summary>
-    /// Loaded by Deserialize in Start and written back only in OnApplicationQuit, so a session that
-    /// ends without that callback loses the flag.
+    /// Loaded by Deserialize in Start and written back in OnApplicationQuit and when the app goes to
+    /// the background, where a phone may end it without that callback.
     /// </summary>
     public bool tutorialHasShown { get; set; }
 
@@ -184,9 +184,8 @@ public class CanvasManager : MonoBehaviour
     }
 
     /// <summary>
-    /// RemoveListener here receives new lambda instances, not the ones added in Start, so those
-    /// calls match no registered listener. Only the toggle loops, which use RemoveAllListeners,
-    /// actually detach anything.
+    /// The listeners added in Start are lambdas that RemoveListener could not match, so each event
+    /// drops its runtime listeners with RemoveAllListeners.
     /// </summary>
     void OnDestroy()
     {
@@ -196,23 +195,23 @@ public class CanvasManager : MonoBehaviour
         foreach (var button in buttonGroup)
         {
             var temp = button;
-            button.onClick.RemoveListener(() => OnClickAnimationListPageButton(temp));
+            button.onClick.RemoveAllListeners();
         }
 
         var homeButton = homeButtonGameObject.GetComponent<Button>();
-        homeButton.onClick.RemoveListener(() => OnClickHomeButton(homeButton));
+        homeButton.onClick.RemoveAllListeners();
 
         var group = fixedAugmentationPage.GetComponentsInChildren<Button>(true);
         foreach (var button in group)
         {
             var temp = button;
-            button.onClick.RemoveListener(() => OnClickfixedAugmentationPageButton(temp));
+            button.onClick.RemoveAllListeners();
         }
 
         foreach (var button in registerPage.GetComponentsInChildren<Button>(true))
         {
             var temp = button;
-            button.onClick.RemoveListener(() => OnClickRegisterPageButton(temp));
+            button.onClick.RemoveAllListeners();
         }
 
         foreach (var toggle in registerFormElements.age.GetComponentsInChildren<Toggle>(true))
@@ -236,7 +235,7 @@ public class CanvasManager : MonoBehaviour
         foreach (var button in modalLanguageSelection.GetComponentsInChildren<Button>(true))
         {
             var temp = button;
-            button.onClick.RemoveListener(() => OnClickLanguageSelectPanelButtons(temp));
+            button.onClick.RemoveAllListeners();
         }
 
         #endregion
@@ -245,6 +244,12 @@ public class CanvasManager : MonoBehaviour
     void OnApplicationQuit()
     {
         Serialize();
+    }
+
+    void OnApplicationPause(bool pause)
+    {
+        if (pause)
+            Serialize();
     }
 
     /// <summary>
@@ -473,8 +478,8 @@ public class CanvasManager : MonoBehaviour
                 if (!CheckFormValidity())
                     return;
 
-                // Text is trimmed only when copied here. CheckFormValidity tests the untrimmed
-                // text, so a name made only of spaces passes.
+                // Text is trimmed when copied here. CheckFormValidity tests the trimmed name, so
+                // a name made only of spaces is refused.
                 accountSystemManager.userData.name = registerFormElements.name.text.Trim();
                 accountSystemManager.userData.email = registerFormElements.email.text.Trim();
                 accountSystemManager.userData.phoneNumber = registerFormElements.phoneNumber.text.Trim();
@@ -603,7 +608,7 @@ public class CanvasManager : MonoBehaviour
 
     bool CheckFormValidity()
     {
-        if (registerFormElements.name.text.Equals(string.Empty))
+        if (registerFormElements.name.text.Trim().Equals(string.Empty))
         {
             registerFormElements.warningMsg.text = ScriptLocalization.Get("string-register-warning-name");
             return false;
@@ -758,8 +763,9 @@ public class CanvasManager : MonoBehaviour
                 arTrackableEventHandler = null;
 
                 // Stops every coroutine on this component, including any active toast, whose
-                // completion callback is then lost.
+                // completion callback is then lost; the toast itself is hidden.
                 StopAllCoroutines();
+                ResetToast();
             }
             else if (augmentationManager.augmentationMode == AugmentationManager.AugmentationMode.MANUAL)
             {

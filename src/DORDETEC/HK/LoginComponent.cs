@@ -37,7 +37,8 @@ namespace DORDETEC.HK
 			foreach (Button button in buttons)
 			{
 				Button temp = button;
-				button.onClick.RemoveListener(() => OnClickButton(temp));
+				// A new lambda would match none of those added in Awake, so all runtime listeners go.
+				button.onClick.RemoveAllListeners();
 			}
 		}
 
