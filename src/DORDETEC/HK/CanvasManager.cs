@@ -194,7 +194,6 @@ public class CanvasManager : MonoBehaviour
         var buttonGroup = animationListPage.GetComponentsInChildren<Button>(true);
         foreach (var button in buttonGroup)
         {
-            var temp = button;
             button.onClick.RemoveAllListeners();
         }
 
@@ -204,13 +203,11 @@ public class CanvasManager : MonoBehaviour
         var group = fixedAugmentationPage.GetComponentsInChildren<Button>(true);
         foreach (var button in group)
         {
-            var temp = button;
             button.onClick.RemoveAllListeners();
         }
 
         foreach (var button in registerPage.GetComponentsInChildren<Button>(true))
         {
-            var temp = button;
             button.onClick.RemoveAllListeners();
         }
 
@@ -234,7 +231,6 @@ public class CanvasManager : MonoBehaviour
 
         foreach (var button in modalLanguageSelection.GetComponentsInChildren<Button>(true))
         {
-            var temp = button;
             button.onClick.RemoveAllListeners();
         }
 

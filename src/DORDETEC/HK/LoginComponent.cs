@@ -36,7 +36,6 @@ namespace DORDETEC.HK
 
 			foreach (Button button in buttons)
 			{
-				Button temp = button;
 				// A new lambda would match none of those added in Awake, so all runtime listeners go.
 				button.onClick.RemoveAllListeners();
 			}
