@@ -213,19 +213,16 @@ public class CanvasManager : MonoBehaviour
 
         foreach (var toggle in registerFormElements.age.GetComponentsInChildren<Toggle>(true))
         {
-            var temp = toggle;
             toggle.onValueChanged.RemoveAllListeners();
         }
 
         foreach (var toggle in registerFormElements.gender.GetComponentsInChildren<Toggle>(true))
         {
-            var temp = toggle;
             toggle.onValueChanged.RemoveAllListeners();
         }
 
         foreach (var toggle in registerFormElements.interest.GetComponentsInChildren<Toggle>(true))
         {
-            var temp = toggle;
             toggle.onValueChanged.RemoveAllListeners();
         }
 
