@@ -109,7 +109,7 @@ public class CanvasManager : MonoBehaviour
     /// </summary>
     void Start()
     {
-        // Read static和 dynamic variables from serialized data
+        // Read static and dynamic variables from serialized data
         Deserialize();
 
         LocalizeGameObjects();
@@ -626,8 +626,7 @@ public class CanvasManager : MonoBehaviour
         }
 
         // Unanchored, so it succeeds if any 9 to 11 consecutive digits appear anywhere:
-        // "010-12345678" passes on "12345678"? No, that is 8 digits and fails, while "+82
-        // 01012345678" passes.
+        // "+82 01012345678" passes, while "010-12345678" fails, as its longest run is 8 digits.
         string pattern = "[0-9]{9,11}";
 
         if (!Regex.Match(registerFormElements.phoneNumber.text, pattern).Success)
