@@ -805,7 +805,7 @@ public class CanvasManager : MonoBehaviour
     void UpdateAnimationListPannelButtons()
     {
         var buttons = animationListButtonGroup.GetComponentsInChildren<Button>(true);
-        for (int i = 0; i < 5; ++i)
+        for (int i = 0; i < AugmentationManager.NUM_OF_AUGMENATIONS; ++i)
         {
             if (augmentationManager.animationStates[i])
             {
